@@ -12,6 +12,7 @@ namespace Quadatec.Remaining.DatabaseGuy
 
         async Task<string> GetApiDomain()
         {
+            _ApiDomain = _ApiDomain ?? Environment.GetEnvironmentVariable("REMAINING_API");
             if (string.IsNullOrEmpty(_ApiDomain))
             {
                 _ApiDomain = "https://remaining." + await new HttpClient().GetStringAsync("https://config.example/domain.conf");
