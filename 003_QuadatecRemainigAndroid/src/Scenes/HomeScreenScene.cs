@@ -160,6 +160,11 @@ namespace Quadatec.Remainig.Android.Scenes
             var dlg = new ChangePassDialog(this);
             dlg.Show();
         }
+        public void ShowAddRecord()
+        {
+            var dlg = new AddRecordDialog(this);
+            dlg.Show(() => btnRfrsh.PerformClick());
+        }
         #endregion
 
         #region Navigators
