@@ -54,7 +54,7 @@ namespace Quadatec.Remaining.Tests
 
         public string LogIn(string username, string password) => Do("tap btnShowLogin", "type txtUsrnm " + username, "type txtPswrd " + password, "tap btnLgn");
 
-        // An account, and its records, made through the API as another device of the user's would
+        // An account (if new), and records of it, made through the API as another device of the user's would
         public void Account(string username, string password, params (string Title, DateTime Due)[] records)
         {
             Call(HttpMethod.Post, "register.php", new { username, password, confirm_password = password, display_name = "Jane", security_question = "First pet?", secret_answer = "Rex" });
