@@ -18,5 +18,15 @@ namespace Quadatec.Remaining.Tests
             Assert.Equal("v4\n\n\n", phone.DataFile);
             Assert.DoesNotContain("dialog", screen);
         }
+
+        [Fact]
+        public void CloseEndsTheApp()
+        {
+            using var phone = new Phone();
+            phone.Start();
+
+            Assert.Equal("no activity\n", phone.Do("tap btnAgeCalc", "back", "tap btnClose"));
+            Assert.False(phone.Device.Running);
+        }
     }
 }
