@@ -40,7 +40,10 @@ namespace Quadatec.Remaining.Tests
 
             screen = phone.Do("tap BtnFrmNw");
             Assert.Contains($"SpnFrmDy Spinner \"{today.Day}\"\n  SpnFrmMnth Spinner \"{today.Month}\"\n  SpnFrmYr Spinner \"{today.Year}\"", screen);
-            Assert.Contains("LblRslt TextView \"Duration\\n0 years, 0 months, 0 days\"", screen);
+
+            // One change a pick: each button above changes three spinners, and the worker's results may come in any order
+            screen = phone.Do("pick SpnFrmYr " + (today.Year - 1));
+            Assert.Contains("LblRslt TextView \"Duration\\n1 years, 0 months, 0 days\"", screen);
         }
 
         [Fact]

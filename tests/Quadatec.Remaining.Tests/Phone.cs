@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -36,6 +37,7 @@ namespace Quadatec.Remaining.Tests
             _server.StartAsync().Wait();
             Api = _server.Urls.First();
             Environment.SetEnvironmentVariable("REMAINING_API", Api);
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Environment.SetEnvironmentVariable("REMAINING_REPOSITORY", repository ? Api + "/repository" : null);
         }
 
