@@ -83,9 +83,9 @@ namespace Android.Graphics.Drawables
 
     public class AnimationDrawable : Drawable
     {
-        public bool IsRunning { get; private set; }
-
-        public void Start() => IsRunning = true;
+        public void Start()
+        {
+        }
     }
 }
 

@@ -128,9 +128,6 @@ namespace Android.Views
                     case "text":
                         ((Widget.TextView)view).Text = value;
                         break;
-                    case "enabled":
-                        view.Enabled = value != "false";
-                        break;
                     case "visibility":
                         view.Visibility = Enum.Parse<ViewStates>(value, true);
                         break;
