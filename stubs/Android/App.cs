@@ -161,32 +161,40 @@ namespace Android.App
 
         public void Dismiss() => Device.Current.Dialogs.Remove(this);
         public void Cancel() => Dismiss();
-    }
 
-    public class AlertDialog : Dialog
-    {
-        public class Builder
+        // What the AlertDialog builders of Android.App and of the Support library share
+        public abstract class Builder<TBuilder, TDialog> where TBuilder : Builder<TBuilder, TDialog> where TDialog : Dialog, new()
         {
-            private readonly AlertDialog _dialog = new AlertDialog();
+            private readonly TDialog _dialog = new TDialog();
 
-            public Builder(Context context)
+            protected Builder(Context context)
             {
                 _dialog.Context = context;
             }
 
-            public Builder SetView(View view)
+            public TBuilder SetView(View view)
             {
                 _dialog.View = view;
-                return this;
+                return (TBuilder)this;
             }
 
-            public Builder SetCancelable(bool cancelable)
+            public TBuilder SetCancelable(bool cancelable)
             {
                 _dialog.Cancelable = cancelable;
-                return this;
+                return (TBuilder)this;
             }
 
-            public AlertDialog Create() => _dialog;
+            public TDialog Create() => _dialog;
+        }
+    }
+
+    public class AlertDialog : Dialog
+    {
+        public class Builder : Builder<Builder, AlertDialog>
+        {
+            public Builder(Context context) : base(context)
+            {
+            }
         }
     }
 
@@ -227,28 +235,11 @@ namespace Android.Support.V7.App
 
     public class AlertDialog : Android.App.Dialog
     {
-        public class Builder
+        public class Builder : Builder<Builder, AlertDialog>
         {
-            private readonly AlertDialog _dialog = new AlertDialog();
-
-            public Builder(Context context)
+            public Builder(Context context) : base(context)
             {
-                _dialog.Context = context;
             }
-
-            public Builder SetView(View view)
-            {
-                _dialog.View = view;
-                return this;
-            }
-
-            public Builder SetCancelable(bool cancelable)
-            {
-                _dialog.Cancelable = cancelable;
-                return this;
-            }
-
-            public AlertDialog Create() => _dialog;
         }
     }
 }
