@@ -93,7 +93,7 @@ namespace Quadatec.Remaining.SceneWorkers
         {
             if (_forget)
             {
-                Data.Engine.User = null;
+                Data.Engine.User = new Models.ViewModels.UserBasic { T = "" };
             }
             _dialog.Close();
         }

@@ -100,11 +100,13 @@ namespace Quadatec.Remaining.Tests
             Assert.Contains("toast: Wrong answer to the security question", phone.Output);
             Assert.Equal("secret123", phone.Store.Users[0].Password);
 
-            phone.Do("back", "tap btnShowLogin", "tap btnFrgtPswrd", "type txtUsrnm janedoe", "tap btnGtDta", "type txtSecAns rex", "tap btnSbmt");
+            phone.Do("tap BtnCnsl", "back", "tap btnShowLogin", "tap btnFrgtPswrd", "type txtUsrnm janedoe", "tap btnGtDta", "type txtSecAns rex", "tap btnSbmt");
             Assert.Contains("TxtOldPs EditText \"11111111111111111\" disabled", phone.Screen);
-            phone.Do("type TxtNuPs newsecret1", "type TxtCnfPs newsecret1", "tap BtnSbmt");
+            screen = phone.Do("type TxtNuPs newsecret1", "type TxtCnfPs newsecret1", "tap BtnSbmt");
 
             Assert.Equal("newsecret1", phone.Store.Users[0].Password);
+            Assert.StartsWith("activity LauncherScene", screen);
+            Assert.DoesNotContain("dialog", screen);
             Assert.StartsWith("activity HomeScreenScene", phone.LogIn("janedoe", "newsecret1"));
         }
 

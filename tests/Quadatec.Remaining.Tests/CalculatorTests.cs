@@ -10,11 +10,11 @@ namespace Quadatec.Remaining.Tests
         {
             using var phone = new Phone();
             phone.Start();
-            var birth = DateTime.Today.AddYears(-30);
+            var birth = new DateTime(DateTime.Today.Year - 30, DateTime.Today.Month, 1);
             var screen = phone.Do("tap btnAgeCalc", $"pick spnFrmYr {birth.Year}", $"pick spnFrmMnth {birth.Month}", $"pick spnFrmDy {birth.Day}");
 
             Assert.StartsWith("activity AgeCalculatorScene", screen);
-            Assert.Contains("lblRslt TextView \"You have lived for\\n30 years, 0 months, 0 days\"", screen);
+            Assert.Contains($"lblRslt TextView \"You have lived for\\n30 years, 0 months, {DateTime.Today.Day - 1} days\"", screen);
 
             var future = new DateTime(DateTime.Today.Year, 12, 31);
             screen = phone.Do("pick spnFrmYr " + future.Year, "pick spnFrmMnth 12", "pick spnFrmDy 31");
