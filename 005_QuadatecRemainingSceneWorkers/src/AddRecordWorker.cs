@@ -15,6 +15,7 @@ namespace Quadatec.Remaining.SceneWorkers
         private readonly IAddRecordDialog _dialog;
         private readonly Connector _dbGuy;
         private Record _record;
+        private readonly TaskCompletionSource<bool> _spinnersFilled = new TaskCompletionSource<bool>();
 
         public AddRecordWorker(IAddRecordDialog dialog)
         {
@@ -40,6 +41,7 @@ namespace Quadatec.Remaining.SceneWorkers
             _dialog.SpnYears = years;
             _dialog.SpnHours = hours;
             _dialog.SpnMinutes = minutes;
+            _spinnersFilled.SetResult(true);
         }
 
         public async void Submit()
@@ -108,6 +110,7 @@ namespace Quadatec.Remaining.SceneWorkers
                 };
                 _dialog.TxtTitle = _record.Title;
                 _dialog.TxtDetails = _record.Details;
+                await _spinnersFilled.Task;
                 _dialog.Day = _record.DueDate.Day;
                 _dialog.Month = _record.DueDate.Month;
                 _dialog.Year = _record.DueDate.Year;

@@ -100,14 +100,14 @@ namespace Quadatec.Remaining.Tests
         [Fact]
         public void EditFillsTheDialogFromTheServerAndUpdatesTheRecord()
         {
-            using var phone = LoggedIn(Records[0]);
-            var screen = phone.Do("item listRemainis 0", "tap btnEdt");
+            using var phone = LoggedIn(Records[0], Records[1]);
+            var screen = phone.Do("item listRemainis 1", "tap btnPrv", "tap btnNxt", "tap btnPrv", "tap btnNxt", "tap btnEdt");
 
             Assert.Contains("TxtHdr TextView \"Edit record\"\n  TxtTitle EditText \"Exam\"\n  TxtDetails EditText \"Exam notes\"\n  SpnDay Spinner \"1\"\n  SpnMon Spinner \"5\"\n  SpnYear Spinner \"2030\"\n  SpnHour Spinner \"9\"\n  SpnMins Spinner \"30\"", screen);
 
             screen = phone.Do("type TxtTitle Final exam", "type TxtDetails Room 4", "pick SpnHour 11", "tap BtnSbmt");
 
-            var record = Assert.Single(phone.Store.Records);
+            var record = phone.Store.Records[0];
             Assert.Equal(("Final exam", "Room 4", new DateTime(2030, 5, 1, 11, 30, 0)), (record.Title, record.Details, record.DueDate));
             Assert.Contains("lblTitl TextView \"Final exam\"\n  lblDudt TextView \"Wed 01/05/2030 at 11:30 AM\"", screen);
             Assert.Contains("lblDtls TextView \"Room 4\\n", screen);
