@@ -282,7 +282,7 @@ namespace Android.Widget
             if (position == _position || position < 0 || position >= Adapter.Count)
                 return;
             _position = position;
-            ItemSelected?.Invoke(this, new ItemSelectedEventArgs { Position = position });
+            Post(() => ItemSelected?.Invoke(this, new ItemSelectedEventArgs { Position = position }));
         }
 
         internal override string Describe() => $"Spinner \"{SelectedItem}\"";

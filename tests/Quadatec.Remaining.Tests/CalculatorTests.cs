@@ -37,13 +37,11 @@ namespace Quadatec.Remaining.Tests
             var today = DateTime.Today;
             screen = phone.Do("tap BtnToNw");
             Assert.Contains($"SpnToDy Spinner \"{today.Day}\"\n  SpnToMnth Spinner \"{today.Month}\"\n  SpnToYr Spinner \"{today.Year}\"", screen);
+            Assert.Contains($"LblRslt TextView \"Duration\\n{today.Year - 2000} years, {today.Month - 1} months, {today.Day - 1} days\"", screen);
 
             screen = phone.Do("tap BtnFrmNw");
             Assert.Contains($"SpnFrmDy Spinner \"{today.Day}\"\n  SpnFrmMnth Spinner \"{today.Month}\"\n  SpnFrmYr Spinner \"{today.Year}\"", screen);
-
-            // One change a pick: each button above changes three spinners, and the worker's results may come in any order
-            screen = phone.Do("pick SpnFrmYr " + (today.Year - 1));
-            Assert.Contains("LblRslt TextView \"Duration\\n1 years, 0 months, 0 days\"", screen);
+            Assert.Contains("LblRslt TextView \"Duration\\n0 years, 0 months, 0 days\"", screen);
         }
 
         [Fact]
