@@ -25,7 +25,8 @@ namespace Android
 
 namespace Android.Content
 {
-    public enum ActivityFlags { NewTask = 0x10000000 }
+    [Flags]
+    public enum ActivityFlags { GrantReadUriPermission = 0x1, NewTask = 0x10000000 }
 
     public abstract class Context
     {
@@ -48,6 +49,7 @@ namespace Android.Content
         private string _action, _type, _title;
         private Android.Net.Uri _data;
         private Intent _target;
+        private ActivityFlags _flags;
 
         internal Type Component { get; }
 
@@ -77,11 +79,15 @@ namespace Android.Content
             return this;
         }
 
-        public Intent SetFlags(ActivityFlags flags) => this;
+        public Intent SetFlags(ActivityFlags flags)
+        {
+            _flags = flags;
+            return this;
+        }
 
         public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser) { _target = target, _title = title };
 
-        public override string ToString() => _target != null ? $"{_action} \"{_title}\" {_target}" : string.Join(" ", new[] { _action, _data?.ToString(), _type }.Where(s => s != null));
+        public override string ToString() => _target != null ? $"{_action} \"{_title}\" {_target}" : string.Join(" ", new[] { _action, _data?.ToString(), _type, _flags == 0 ? null : _flags.ToString() }.Where(s => s != null));
     }
 }
 
@@ -331,5 +337,22 @@ namespace Android.Support.V4.Content
     public class ContextCompat
     {
         public static Permission CheckSelfPermission(Context context, string permission) => Device.Current.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
+    }
+
+    public class FileProvider
+    {
+        // A content URI under the first root of the provider's paths resource (in the manifest) that holds the file
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+        {
+            var provider = Device.Current.Manifest.Descendants("provider").First(p => p.Attribute(Device.AndroidNs + "authorities")?.Value == authority);
+            var paths = provider.Element("meta-data").Attribute(Device.AndroidNs + "resource").Value.Replace("@xml/", "");
+            foreach (var root in Device.Current.Xml(paths).Elements("external-path"))
+            {
+                var relative = Path.GetRelativePath(Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, root.Attribute("path").Value), file.AbsolutePath);
+                if (!relative.StartsWith(".."))
+                    return Android.Net.Uri.Parse($"content://{authority}/{root.Attribute("name").Value}/{relative}");
+            }
+            throw new ArgumentException("Failed to find configured root that contains " + file.AbsolutePath);
+        }
     }
 }

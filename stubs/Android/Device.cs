@@ -155,6 +155,8 @@ namespace Android.StandIn
 
         internal XElement Layout(int layout) => XElement.Load(Path.Combine(_appDirectory, "Resources", "layout", NameOf("Layout", layout) + ".xml"));
 
+        internal XElement Xml(string name) => XElement.Load(Path.Combine(_appDirectory, "Resources", "xml", name + ".xml"));
+
         internal Drawable Drawable(string name)
         {
             var file = Path.Combine(_appDirectory, "Resources", "drawable", name + ".xml");

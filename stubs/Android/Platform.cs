@@ -22,21 +22,6 @@ namespace Android.OS
         }
     }
 
-    public sealed class StrictMode
-    {
-        public static void SetVmPolicy(VmPolicy policy)
-        {
-        }
-
-        public sealed class VmPolicy
-        {
-            public sealed class Builder
-            {
-                public VmPolicy Build() => new VmPolicy();
-            }
-        }
-    }
-
     public static class Environment
     {
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(Device.Current.DirectoryOf("sdcard"));

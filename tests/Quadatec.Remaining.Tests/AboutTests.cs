@@ -57,7 +57,7 @@ namespace Quadatec.Remaining.Tests
             Assert.Contains("notification 0: Downloading 'Remaining' | Preparing for download | progress 1/100", phone.Output);
             Assert.Contains("notification 0: Downloading 'Remaining' | 0.10 MB / 0.10 MB | progress 100/100", phone.Output);
             Assert.Contains("toast: Application downloaded", phone.Output);
-            Assert.EndsWith($"intent: android.intent.action.VIEW file://{phone.Storage}/sdcard/download/Remaining.apk application/vnd.android.package-archive", phone.Output);
+            Assert.EndsWith("intent: android.intent.action.VIEW content://com.quadatec.remaining.fileprovider/download/Remaining.apk application/vnd.android.package-archive GrantReadUriPermission, NewTask", phone.Output);
             Assert.Contains("btnDwnld ImageButton @existNewVersion\n", screen);
         }
 

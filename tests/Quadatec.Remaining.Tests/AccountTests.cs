@@ -102,6 +102,7 @@ namespace Quadatec.Remaining.Tests
 
             phone.Do("tap BtnCnsl", "back", "tap btnShowLogin", "tap btnFrgtPswrd", "type txtUsrnm janedoe", "tap btnGtDta", "type txtSecAns rex", "tap btnSbmt");
             Assert.Contains("TxtOldPs EditText \"11111111111111111\" disabled", phone.Screen);
+            Assert.Contains("TxtOldPs EditText", phone.Do("back"));
             screen = phone.Do("type TxtNuPs newsecret1", "type TxtCnfPs newsecret1", "tap BtnSbmt");
 
             Assert.Equal("newsecret1", phone.Store.Users[0].Password);

@@ -84,8 +84,6 @@ namespace Quadatec.Remainig.Android.Dialogs
         public AboutDialog(Context context)
         {
             Context = context;
-            global::Android.OS.StrictMode.VmPolicy.Builder builder = new global::Android.OS.StrictMode.VmPolicy.Builder();
-            global::Android.OS.StrictMode.SetVmPolicy(builder.Build());
 
             _worker = new AboutWorker(this);
         }
@@ -138,8 +136,8 @@ namespace Quadatec.Remainig.Android.Dialogs
 
             // Trigger events as defined by the android system to install and apk file.
             Intent intent = new Intent(Intent.ActionView);
-            intent.SetDataAndType(global::Android.Net.Uri.FromFile(new Java.IO.File(System.IO.Path.Combine(ExternalStorage,"download", "Remaining.apk"))), "application/vnd.android.package-archive");
-            intent.SetFlags(ActivityFlags.NewTask);
+            intent.SetDataAndType(FileProvider.GetUriForFile(Context, Context.PackageName + ".fileprovider", new Java.IO.File(System.IO.Path.Combine(ExternalStorage,"download", "Remaining.apk"))), "application/vnd.android.package-archive");
+            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission);
             Context.StartActivity(intent);
         }
 

@@ -47,7 +47,7 @@ namespace Quadatec.Remainig.Android.Dialogs
             set
             {
                 spnMnth.Adapter = new ArrayAdapter(_context, Resource.Layout.support_simple_spinner_dropdown_item, value);
-                spnMnth.SetSelection(value.IndexOf(DateTime.Now.Month));
+                spnMnth.SetSelection(value.IndexOf(DateTime.Now.AddDays(1).Month));
             }
         }
 
@@ -56,7 +56,7 @@ namespace Quadatec.Remainig.Android.Dialogs
             set
             {
                 spnYear.Adapter = new ArrayAdapter(_context, Resource.Layout.support_simple_spinner_dropdown_item, value);
-                spnYear.SetSelection(value.IndexOf(DateTime.Now.Year));
+                spnYear.SetSelection(value.IndexOf(DateTime.Now.AddDays(1).Year));
             }
         }
 

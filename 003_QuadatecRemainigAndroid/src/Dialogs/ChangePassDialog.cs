@@ -53,8 +53,8 @@ namespace Quadatec.Remainig.Android.Dialogs
         public ChangePassDialog(Context context, long id, string secAns)
         {
             _context = context;
-            _worker = new ChangePassWorker(this, id, secAns);
             showLoginAfter = true;
+            _worker = new ChangePassWorker(this, id, secAns);
         }
 
         public void Close()

@@ -43,11 +43,11 @@ namespace Quadatec.Remainig.Android.Scenes
             SetContentView(Resource.Layout.scene_age_calculator);
             base.OnCreate(savedInstanceState);
             _worker = new AgeCalculatorWorker(this);
+            AttachTheEvent();
         }
         protected override void OnResume()
         {
             base.OnResume();
-            AttachTheEvent();
         }
         public void Initialize()
         {

@@ -103,12 +103,12 @@ namespace Quadatec.Remainig.Android.Scenes
             SetContentView(Resource.Layout.date_diff_layout);
             base.OnCreate(savedInstanceState);
             _worker = new DateDiffWorker(this);
+            AttachTheEvent();
         }
 
         protected override void OnResume()
         {
             base.OnResume();
-            AttachTheEvent();
         }
 
         public void Initialize()

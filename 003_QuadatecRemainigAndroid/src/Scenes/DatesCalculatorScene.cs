@@ -71,11 +71,11 @@ namespace Quadatec.Remainig.Android.Scenes
             SetContentView(Resource.Layout.scene_dates_calc);
             base.OnCreate(savedInstanceState);
             _worker = new DatesCalculatorWorker(this);
+            AttachTheEvent();
         }
         protected override void OnResume()
         {
             base.OnResume();
-            AttachTheEvent();
         }
         public void Initialize()
         {
