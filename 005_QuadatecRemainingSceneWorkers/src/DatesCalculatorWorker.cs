@@ -33,7 +33,7 @@ namespace Quadatec.Remaining.SceneWorkers
                 }
                 else
                 {
-                    _scene.Result = from.Subtract(new TimeSpan(_scene.CalcDay + _scene.CalcMonth * 30 + (int)(_scene.CalcYear * 365.25), 0, 0, 0)).ToString("'Date:\n'dddd dd/MM/yyyy");
+                    _scene.Result = from.AddYears(-_scene.CalcYear).AddMonths(-_scene.CalcMonth).AddDays(-_scene.CalcDay).ToString("'Date:\n'dddd dd/MM/yyyy");
                 }
             }
             catch (Exception e)

@@ -67,11 +67,11 @@ namespace Quadatec.Remaining.SceneWorkers
             await Task.Run(async () =>
             {
                 var resp = JObject.Parse(await Data.Engine.DbGuy.LoadData(Data.Engine.User.T, Data.Engine.Sorter.Column, Data.Engine.Sorter.Direction));
-                Data.Engine.Records.Clear();
                 if (!resp.Value<bool>("success"))
                 {
                     throw new Exception(resp.Value<string>("error"));
                 }
+                Data.Engine.Records.Clear();
                 foreach (JObject record in resp.Value<JArray>("data"))
                 {
                     Data.Engine.Records.Add(new RecordBasic

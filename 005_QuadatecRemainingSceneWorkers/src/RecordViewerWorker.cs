@@ -56,6 +56,7 @@ namespace Quadatec.Remaining.SceneWorkers
                     throw new Exception(result.Value<string>("error"));
                 }
                 await LauncherWorker.LoadData();
+                _scene.HideLoading();
                 if (_scene.RecordIndx > 0)
                 {
                     Previous();
@@ -68,7 +69,6 @@ namespace Quadatec.Remaining.SceneWorkers
                 {
                     _scene.Close();
                 }
-                _scene.HideLoading();
             }
             catch (Exception e)
             {

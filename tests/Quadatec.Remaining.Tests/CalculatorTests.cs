@@ -60,7 +60,7 @@ namespace Quadatec.Remaining.Tests
             Assert.Contains("lblRslt TextView \"Date:\\nFriday 11/02/2022\"", screen);
 
             screen = phone.Do("pick spnMark -");
-            Assert.Contains("lblRslt TextView \"Date:\\nWednesday 22/11/2017\"", screen);
+            Assert.Contains("lblRslt TextView \"Date:\\nTuesday 21/11/2017\"", screen);
         }
     }
 }
