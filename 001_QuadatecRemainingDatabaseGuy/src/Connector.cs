@@ -78,10 +78,13 @@ namespace Quadatec.Remaining.DatabaseGuy
                         req.Headers.TryAddWithoutValidation("authorization", token);
                     }
 
-                    var response = await new HttpClient().SendAsync(req);
-                    var responseStr = await response.Content.ReadAsStringAsync();
+                    using (var client = new HttpClient())
+                    using (var response = await client.SendAsync(req))
+                    {
+                        var responseStr = await response.Content.ReadAsStringAsync();
 
-                    return responseStr;
+                        return responseStr;
+                    }
                 }
             }catch(Exception e)
             {
