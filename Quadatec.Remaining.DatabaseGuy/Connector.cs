@@ -157,14 +157,14 @@ namespace Quadatec.Remaining.DatabaseGuy
             }, "user.php");
         }
 
-        public async Task<string> UpdatePassword(string oldP, string newP, string confirmP, string t)
+        public async Task<string> UpdatePassword(string oldP, string newP, string confirmP, string token)
         {
             return await MakeRequest(HttpMethod.Post, new[] {
                 "action", "update_password", 
                 "old", oldP, 
                 "new", newP, 
                 "confirm",confirmP
-            }, "user.php", t);
+            }, "user.php", token);
         }
 
         public async Task<string> Login(string username, string password)
@@ -191,7 +191,7 @@ namespace Quadatec.Remaining.DatabaseGuy
             });
         }
 
-        public async Task<string> AddRecord(string title, string details, string dueDate, string hour, string minute, string t)
+        public async Task<string> AddRecord(string title, string details, string dueDate, string hour, string minute, string token)
         {
             return await MakeRequest(HttpMethod.Post, new[] {
                 "action", "add_record",
@@ -200,30 +200,30 @@ namespace Quadatec.Remaining.DatabaseGuy
                 "due_date", dueDate,
                 "h", hour, 
                 "m", minute
-            }, "records.php", t);
+            }, "records.php", token);
         }
 
-        public async Task<string> UpdateRecord(long recordID, string title, string details, string due_date, string hour, string minute, string t)
+        public async Task<string> UpdateRecord(long recordID, string title, string details, string dueDate, string hour, string minute, string token)
         {
             return await MakeRequest(HttpMethod.Post, new[] { 
             "action", "update_record",
             "title", title,
             "details", details,
-            "due_date", due_date,
+            "due_date", dueDate,
             "h", hour,
             "m", minute,
             "record", recordID.ToString()
-            }, "records.php", t);
+            }, "records.php", token);
         }
 
-        public async Task<string> GetRecordDetails(long iD, string t)
+        public async Task<string> GetRecordDetails(long id, string token)
         {
-            return await MakeGETRequest("records.php", t, new[] { "record", iD.ToString() });
+            return await MakeGETRequest("records.php", token, new[] { "record", id.ToString() });
         }
 
-        public async Task<string> DeleteRecord(long id, string t)
+        public async Task<string> DeleteRecord(long id, string token)
         {
-            return await MakeRequest(HttpMethod.Delete, null, "records.php?record=" + id.ToString(), t);
+            return await MakeRequest(HttpMethod.Delete, null, "records.php?record=" + id.ToString(), token);
         }
     }
 }

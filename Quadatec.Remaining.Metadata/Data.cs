@@ -15,7 +15,7 @@ namespace Quadatec.Remaining.Metadata
 
         public UserBasic User { get; set; }
         public Connector DbGuy { get; }
-        public bool UserTokenAvailable => !string.IsNullOrEmpty(User.T);
+        public bool UserTokenAvailable => !string.IsNullOrEmpty(User.Token);
 
         public static Data Engine { get; } = new Data();
 
@@ -47,7 +47,7 @@ namespace Quadatec.Remaining.Metadata
 
 
                 // User Token
-                User = new UserBasic { T = file.ElementAt(1).Trim() };
+                User = new UserBasic { Token = file.ElementAt(1).Trim() };
 
                 // Sorter
                 Sorter = SortMethod.Parse(file.ElementAt(2).Trim());
@@ -57,7 +57,7 @@ namespace Quadatec.Remaining.Metadata
 
         public async Task FormatMetadata(string filePath)
         {
-            User = new UserBasic { T = "" };
+            User = new UserBasic { Token = "" };
             await SaveMetadata(filePath);
         }
 
@@ -68,13 +68,13 @@ namespace Quadatec.Remaining.Metadata
                 // No Matter what, this method needs to ensure that this file will always be here
 
                 // v4: The file does not contain the username
-                File.WriteAllText(Path.Combine(filePath, FILE_NAME), $"v4\n{User?.T}\n{Sorter}\n");
+                File.WriteAllText(Path.Combine(filePath, FILE_NAME), $"v4\n{User?.Token}\n{Sorter}\n");
             });
         }
 
         public async Task LogOut(string filesDir)
         {
-            User.T = "";
+            User.Token = "";
             await SaveMetadata(filesDir);
             Records.Clear();
         }

@@ -57,11 +57,11 @@ namespace Quadatec.Remaining.SceneWorkers
                 string r;
                 if (_record is null)
                 {
-                    r = await _dbGuy.AddRecord(_dialog.TxtTitle, _dialog.TxtDetails, _dialog.Year + "-" + _dialog.Month + "-" + _dialog.Day, _dialog.Hour.ToString(), _dialog.Minute.ToString(), Data.Engine.User.T);
+                    r = await _dbGuy.AddRecord(_dialog.TxtTitle, _dialog.TxtDetails, _dialog.Year + "-" + _dialog.Month + "-" + _dialog.Day, _dialog.Hour.ToString(), _dialog.Minute.ToString(), Data.Engine.User.Token);
                 }
                 else
                 {
-                    r = await _dbGuy.UpdateRecord(_record.ID, _dialog.TxtTitle, _dialog.TxtDetails, _dialog.Year + "-" + _dialog.Month + "-" + _dialog.Day, _dialog.Hour.ToString(), _dialog.Minute.ToString(), Data.Engine.User.T);
+                    r = await _dbGuy.UpdateRecord(_record.ID, _dialog.TxtTitle, _dialog.TxtDetails, _dialog.Year + "-" + _dialog.Month + "-" + _dialog.Day, _dialog.Hour.ToString(), _dialog.Minute.ToString(), Data.Engine.User.Token);
                 }
                 JObject resp = JObject.Parse(r);
                 if (!resp.Value<bool>("success"))
@@ -96,7 +96,7 @@ namespace Quadatec.Remaining.SceneWorkers
             try
             {
                 _dialog.ShowLoading();
-                JObject recordObj = JObject.Parse(await _dbGuy.GetRecordDetails(record.ID, Data.Engine.User.T));
+                JObject recordObj = JObject.Parse(await _dbGuy.GetRecordDetails(record.ID, Data.Engine.User.Token));
                 if (!recordObj.Value<bool>("success"))
                 {
                     throw new Exception(recordObj.Value<string>("error"));

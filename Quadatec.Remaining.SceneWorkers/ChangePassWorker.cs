@@ -60,7 +60,7 @@ namespace Quadatec.Remaining.SceneWorkers
                 }
                 else
                 {
-                    r = await _dbGuy.UpdatePassword(_dialog.TxtOldPass, _dialog.TxtNewPass, _dialog.TxtConfirmPass, Data.Engine.User.T);
+                    r = await _dbGuy.UpdatePassword(_dialog.TxtOldPass, _dialog.TxtNewPass, _dialog.TxtConfirmPass, Data.Engine.User.Token);
                 }
 
                 JObject result = JObject.Parse(r);
@@ -93,7 +93,7 @@ namespace Quadatec.Remaining.SceneWorkers
         {
             if (_forget)
             {
-                Data.Engine.User = new Models.ViewModels.UserBasic { T = "" };
+                Data.Engine.User = new Models.ViewModels.UserBasic { Token = "" };
             }
             _dialog.Close();
         }

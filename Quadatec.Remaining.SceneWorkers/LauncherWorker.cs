@@ -39,7 +39,7 @@ namespace Quadatec.Remaining.SceneWorkers
                 if (_scene.Update3_0Passed && _engine.UserTokenAvailable)
                 {
                     _scene.ShowLoading();
-                    JObject tokenValidation = JObject.Parse(await _engine.DbGuy.CheckUserToken(_engine.User.T));
+                    JObject tokenValidation = JObject.Parse(await _engine.DbGuy.CheckUserToken(_engine.User.Token));
                     if (!tokenValidation.Value<bool>("success"))
                     {
                         await _engine.FormatMetadata(_scene.DataPath);
@@ -66,7 +66,7 @@ namespace Quadatec.Remaining.SceneWorkers
         {
             await Task.Run(async () =>
             {
-                var resp = JObject.Parse(await Data.Engine.DbGuy.LoadData(Data.Engine.User.T, Data.Engine.Sorter.Column, Data.Engine.Sorter.Direction));
+                var resp = JObject.Parse(await Data.Engine.DbGuy.LoadData(Data.Engine.User.Token, Data.Engine.Sorter.Column, Data.Engine.Sorter.Direction));
                 if (!resp.Value<bool>("success"))
                 {
                     throw new Exception(resp.Value<string>("error"));

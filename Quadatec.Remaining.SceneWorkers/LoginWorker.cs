@@ -52,7 +52,7 @@ namespace Quadatec.Remaining.SceneWorkers
                 }
                 Data.Engine.User = new UserBasic()
                 {
-                    T = login.Value<JObject>("data").Value<string>("token"),
+                    Token = login.Value<JObject>("data").Value<string>("token"),
                     DisplayName = login.Value<JObject>("data").Value<string>("profile_name")
                 };
                 await Data.Engine.SaveMetadata(_environmentPath);

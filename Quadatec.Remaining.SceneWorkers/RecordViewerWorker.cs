@@ -27,7 +27,7 @@ namespace Quadatec.Remaining.SceneWorkers
             {
                 _scene.ShowLoading();
                 _scene.LblRemaining = await DatesManager.CalculateDiff(DateTime.Now, record.DueDate, "Remaining", true,"Passed");
-                JObject result = JObject.Parse(await Data.Engine.DbGuy.GetRecordDetails(record.ID,Data.Engine.User.T));
+                JObject result = JObject.Parse(await Data.Engine.DbGuy.GetRecordDetails(record.ID,Data.Engine.User.Token));
                 if (!result.Value<bool>("success"))
                 {
                     throw new Exception(result.Value<string>("error"));
@@ -50,7 +50,7 @@ namespace Quadatec.Remaining.SceneWorkers
             try
             {
                 _scene.ShowLoading();
-                JObject result = JObject.Parse(await Data.Engine.DbGuy.DeleteRecord(Data.Engine.Records[_scene.RecordIndx].ID,Data.Engine.User.T));
+                JObject result = JObject.Parse(await Data.Engine.DbGuy.DeleteRecord(Data.Engine.Records[_scene.RecordIndx].ID,Data.Engine.User.Token));
                 if (!result.Value<bool>("success"))
                 {
                     throw new Exception(result.Value<string>("error"));

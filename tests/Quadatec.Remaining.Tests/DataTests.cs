@@ -45,7 +45,7 @@ namespace Quadatec.Remaining.Tests
         [Fact]
         public async Task TokenAndSorterComeBackAfterSaving()
         {
-            Data.Engine.User = new UserBasic { T = "abc" };
+            Data.Engine.User = new UserBasic { Token = "abc" };
             Data.Engine.Sorter = SortMethod.Create(SortMethod.DATE_ADDED, SortMethod.DESC);
             await Data.Engine.SaveMetadata(_folder);
             Data.Engine.User = null;
@@ -53,7 +53,7 @@ namespace Quadatec.Remaining.Tests
 
             await Data.Engine.LoadMetadata(_folder);
 
-            Assert.Equal("abc", Data.Engine.User.T);
+            Assert.Equal("abc", Data.Engine.User.Token);
             Assert.Equal(SortMethod.Create(SortMethod.DATE_ADDED, SortMethod.DESC), Data.Engine.Sorter);
         }
     }
