@@ -9,45 +9,45 @@ namespace Quadatec.Remaining.SceneWorkers
 {
     public class LoginWorker
     {
-        private readonly ILoginDialog _scene;
+        private readonly ILoginDialog _dialog;
         private readonly Connector _dbGuy;
         private readonly string _environmentPath;
 
         public LoginWorker(ILoginDialog loginDialog, string environmentPath)
         {
-            _scene = loginDialog;
+            _dialog = loginDialog;
             _dbGuy = Data.Engine.DbGuy;
             _environmentPath = environmentPath;
-            _scene.Initialize();
+            _dialog.Initialize();
         }
 
         public void RegisterNewUser()
         {
-            _scene.ShowSignUpDialog();
-            _scene.Close();
+            _dialog.ShowSignUpDialog();
+            _dialog.Close();
         }
 
         public void ForgetPassword()
         {
-            _scene.ShowForgetDialog();
-            _scene.Close();
+            _dialog.ShowForgetDialog();
+            _dialog.Close();
         }
 
         public async void SubmitLogin()
         {
             try
             {
-                if ((string.IsNullOrEmpty(_scene.TxtPassword) || string.IsNullOrEmpty(_scene.TxtUsername)))
+                if ((string.IsNullOrEmpty(_dialog.TxtPassword) || string.IsNullOrEmpty(_dialog.TxtUsername)))
                 {
-                    _scene.ToastMessage("Please enter your username and password first");
+                    _dialog.ToastMessage("Please enter your username and password first");
                     return;
                 }
-                _scene.ShowLoading();
-                var login = JObject.Parse(await _dbGuy.Login(_scene.TxtUsername, _scene.TxtPassword));
+                _dialog.ShowLoading();
+                var login = JObject.Parse(await _dbGuy.Login(_dialog.TxtUsername, _dialog.TxtPassword));
                 if (!login.Value<bool>("success"))
                 {
-                    _scene.ToastMessage(login.Value<string>("error"));
-                    _scene.HideLoading();
+                    _dialog.ToastMessage(login.Value<string>("error"));
+                    _dialog.HideLoading();
                     return;
                 }
                 Data.Engine.User = new UserBasic()
@@ -56,15 +56,15 @@ namespace Quadatec.Remaining.SceneWorkers
                     DisplayName = login.Value<JObject>("data").Value<string>("profile_name")
                 };
                 await Data.Engine.SaveMetadata(_environmentPath);
-                _scene.Update3_0Passed = true;
-                _scene.HideLoading();
-                _scene.Close();
-                _scene.LoggedIn();
+                _dialog.Update3_0Passed = true;
+                _dialog.HideLoading();
+                _dialog.Close();
+                _dialog.LoggedIn();
             }
             catch(Exception e)
             {
-                _scene.HideLoading();
-                _scene.ViewError(e.Message);
+                _dialog.HideLoading();
+                _dialog.ViewError(e.Message);
             }
         }
 

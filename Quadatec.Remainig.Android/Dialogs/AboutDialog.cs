@@ -101,10 +101,10 @@ namespace Quadatec.Remainig.Android.Dialogs
             btnCloz = view.FindViewById<Button>(Resource.Id.btnCloz);
             btnEmail = view.FindViewById<ImageButton>(Resource.Id.btnEmail);
 
-            this.btnCloz.Click += (e, s) => _worker.Close();
-            this.btnFsbk.Click += (e, s) => _worker.VisitFacebookPage();
-            this.btnEmail.Click += (e, s) => _worker.EmailMe();
-            this.btnDwnld.Click += (e, s) => _worker.DownloadTheApplication();
+            this.btnCloz.Click += (s, e) => _worker.Close();
+            this.btnFsbk.Click += (s, e) => _worker.VisitFacebookPage();
+            this.btnEmail.Click += (s, e) => _worker.EmailMe();
+            this.btnDwnld.Click += (s, e) => _worker.DownloadTheApplication();
         }
 
         /// <summary>
@@ -314,8 +314,8 @@ namespace Quadatec.Remainig.Android.Dialogs
         /// <param name="title">Gets or sets a string instance representing the title of the email window</param>
         public void SendEmail(string email, string title)
         {
-            var email_intent = new Intent(Intent.ActionSendto, global::Android.Net.Uri.FromParts("mailto", email, null));
-            this.Context.StartActivity(Intent.CreateChooser(email_intent, title));
+            var emailIntent = new Intent(Intent.ActionSendto, global::Android.Net.Uri.FromParts("mailto", email, null));
+            this.Context.StartActivity(Intent.CreateChooser(emailIntent, title));
         }
     }
 }

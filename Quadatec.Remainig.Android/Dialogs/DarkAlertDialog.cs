@@ -26,7 +26,7 @@ namespace Quadatec.Remainig.Android.Dialogs
             _dialog.Show();
         }
 
-        private void Dimiss()
+        private void Dismiss()
         {
             _dialog.Cancel();
         }
@@ -78,7 +78,7 @@ namespace Quadatec.Remainig.Android.Dialogs
                 btnPstv.Click += (s, e) => 
                 { 
                     func?.Invoke(); 
-                    _daDialog.Dimiss(); 
+                    _daDialog.Dismiss(); 
                 };
                 return this;
             }
@@ -90,7 +90,7 @@ namespace Quadatec.Remainig.Android.Dialogs
                 btnNgtv.Click += (s, e) =>
                 {
                     func?.Invoke();
-                    _daDialog.Dimiss();
+                    _daDialog.Dismiss();
                 };
                 return this;
             }

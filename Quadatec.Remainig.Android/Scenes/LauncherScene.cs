@@ -53,8 +53,8 @@ namespace Quadatec.Remainig.Android.Scenes
 
         public void Initialize()
         {
-            var imgAnimMoon = FindViewById<ImageView>(Resource.Id.imgMtns);
-            ((AnimationDrawable)imgAnimMoon.Background).Start();
+            var imgAnimMtns = FindViewById<ImageView>(Resource.Id.imgMtns);
+            ((AnimationDrawable)imgAnimMtns.Background).Start();
 
             if (DialogAbout == null)
                 DialogAbout = new AboutDialog(this);
@@ -62,17 +62,17 @@ namespace Quadatec.Remainig.Android.Scenes
 
             // Buttons events
             FindViewById<ImageButton>(Resource.Id.btnShowLogin)
-                .Click += (e, s) => _worker.ManageLogin();
+                .Click += (s, e) => _worker.ManageLogin();
             FindViewById<ImageButton>(Resource.Id.btnAgeCalc)
-                .Click += (e, s) => _worker.ShowAgeCalc();
+                .Click += (s, e) => _worker.ShowAgeCalc();
             FindViewById<ImageButton>(Resource.Id.btnTimeCalcul)
-                .Click += (e, s) => _worker.ShowDurationCalculator();
+                .Click += (s, e) => _worker.ShowDurationCalculator();
             FindViewById<ImageButton>(Resource.Id.btnDateCalcul)
-                .Click += (e, s) => _worker.ShowDatesCalculator();
+                .Click += (s, e) => _worker.ShowDatesCalculator();
             FindViewById<ImageButton>(Resource.Id.btnAbot)
-                .Click += (e, s) => DialogAbout.Show();
+                .Click += (s, e) => DialogAbout.Show();
             FindViewById<ImageButton>(Resource.Id.btnClose)
-                .Click += (e, s) => FinishAffinity();
+                .Click += (s, e) => FinishAffinity();
 
             pnlIcns = FindViewById<LinearLayout>(Resource.Id.pnlIcns);
 
