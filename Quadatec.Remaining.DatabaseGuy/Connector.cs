@@ -41,7 +41,7 @@ namespace Quadatec.Remaining.DatabaseGuy
                 var strJson = "";
                 for (int i = 0; i < data.Length; i += 2)
                 {
-                    strJson += "\"" + EscapeJson(data[i]) + "\":\"" + EscapeJson(data[(i+1)]) + "\",";
+                    strJson += "\"" + EscapeJson(data[i]) + "\":\"" + EscapeJson(data[i + 1]) + "\",";
                 }
                 return "{" + strJson.Substring(0, strJson.Length - 1) + "}";
             });
@@ -64,14 +64,12 @@ namespace Quadatec.Remaining.DatabaseGuy
         {
             try
             {
-                var requestM = new HttpRequestMessage()
+                using (var req = new HttpRequestMessage()
                 {
                     RequestUri = new Uri(await GetApiDomain() + "/api/" + api),
                     Method = method,
                     Content = new StringContent(await Jsonify(data))
-                };
-
-                using (var req = requestM)
+                })
                 {
                     if (!string.IsNullOrEmpty(token))
                     {
@@ -81,9 +79,7 @@ namespace Quadatec.Remaining.DatabaseGuy
                     using (var client = new HttpClient())
                     using (var response = await client.SendAsync(req))
                     {
-                        var responseStr = await response.Content.ReadAsStringAsync();
-
-                        return responseStr;
+                        return await response.Content.ReadAsStringAsync();
                     }
                 }
             }catch(Exception e)
@@ -103,7 +99,7 @@ namespace Quadatec.Remaining.DatabaseGuy
                 string link = api + "?";
                 for (int i = 0; i < variables.Length; i += 2)
                 {
-                    link += variables[i] + "=" + variables[(i + 1)] + "&";
+                    link += variables[i] + "=" + variables[i + 1] + "&";
                 }
 
                 using (var client = new HttpClient())
@@ -133,7 +129,7 @@ namespace Quadatec.Remaining.DatabaseGuy
                 "password", user.Password, 
                 "security_question", user.SecQues, 
                 "secret_answer", user.SecAns,
-                "display_name", ((Models.ViewModels.UserBasic)user).DisplayName,
+                "display_name", user.DisplayName,
                 "confirm_password", user.ConfPassword
             }, "register.php");
         }

@@ -24,8 +24,8 @@ namespace Quadatec.Remaining.SceneWorkers
             _dialog.Initialize();
             updater = new RepositoryDispatcher("remaining.android");
             downloader = new DownloadCenter(updater);
-            downloader.FileDownloadCompleted += new AsyncCompletedEventHandler(FileDownloadCompleted);
-            downloader.FileDownloadProgressChanged += new DownloadProgressChangedEventHandler(FileDownloadProgressChanged);
+            downloader.FileDownloadCompleted += FileDownloadCompleted;
+            downloader.FileDownloadProgressChanged += FileDownloadProgressChanged;
 
             updater.CurrentVersion = _dialog.CurrentVersion;
             updater.UpdateCheckedFailed += Updater_UpdateCheckedFailed;

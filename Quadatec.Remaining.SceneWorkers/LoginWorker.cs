@@ -37,7 +37,7 @@ namespace Quadatec.Remaining.SceneWorkers
         {
             try
             {
-                if ((string.IsNullOrEmpty(_dialog.TxtPassword) || string.IsNullOrEmpty(_dialog.TxtUsername)))
+                if (string.IsNullOrEmpty(_dialog.TxtPassword) || string.IsNullOrEmpty(_dialog.TxtUsername))
                 {
                     _dialog.ToastMessage("Please enter your username and password first");
                     return;

@@ -112,7 +112,7 @@ namespace Quadatec.Remainig.Android.Dialogs
         /// This method is only needed when performing tasks outside of the UI thread
         /// </summary>
         /// <param name="act">The Action to run on the UI thread</param>
-        public void RunOnUi(System.Action act) => ((Activity)Context).RunOnUiThread(() => act());
+        public void RunOnUi(System.Action act) => ((Activity)Context).RunOnUiThread(act);
 
         /// <summary>
         /// Notifies the user that the application has been successfully downloaded.
@@ -162,7 +162,7 @@ namespace Quadatec.Remainig.Android.Dialogs
         {
             NotificationManager notificationManager = NotificationManager.FromContext(Context);
             // Create the notification channel, but only on API 26+ because the NotificationChannel class is new and not in the support library
-            if ((int)Build.VERSION.SdkInt >= ((int)BuildVersionCodes.O))
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
 
                 notificationManager.CreateNotificationChannel(new
                           NotificationChannel(notificationChannelId, notificationChannelName, NotificationImportance.Default));
@@ -230,7 +230,7 @@ namespace Quadatec.Remainig.Android.Dialogs
             NotificationManager notificationManager = NotificationManager.FromContext(Context);
 
             // Create the notification channel, but only on API 26+ because the NotificationChannel class is new and not in the support library
-            if ((int)Build.VERSION.SdkInt >= ((int)BuildVersionCodes.O))
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 notificationManager.CreateNotificationChannel(new NotificationChannel(notificationChannelId, notificationChannelName, NotificationImportance.Default));
 
             // create notification

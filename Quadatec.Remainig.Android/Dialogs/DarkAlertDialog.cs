@@ -50,7 +50,7 @@ namespace Quadatec.Remainig.Android.Dialogs
             {
                 _context = context;
                 _daDialog = new DarkAlertDialog();
-                View view = LayoutInflater.From(context).Inflate(Resource.Layout.dark_alert, null, false); ;
+                View view = LayoutInflater.From(context).Inflate(Resource.Layout.dark_alert, null, false);
                 txtMsg = view.FindViewById<TextView>(Resource.Id.TxtMsg);
                 txtTitl = view.FindViewById<TextView>(Resource.Id.TxtTitle);
                 btnPstv = view.FindViewById<Button>(Resource.Id.BtnPstv);
